@@ -108,12 +108,16 @@ namespace UnityEngine
                 for (int j = i + 1; j < boxes.Count; j++)
                     if ((boxes[i].isTrigger || boxes[j].isTrigger) && boxes[i].Overlaps(boxes[j]) && now.Add((boxes[i], boxes[j])) && !touching.Contains((boxes[i], boxes[j])))
                     {
-                        foreach (MonoBehaviour b in boxes[i].gameObject.components.OfType<MonoBehaviour>().ToList())
-                            Send(b, "OnTriggerEnter", boxes[j]);
-                        foreach (MonoBehaviour b in boxes[j].gameObject.components.OfType<MonoBehaviour>().ToList())
-                            Send(b, "OnTriggerEnter", boxes[i]);
+                        Enter(boxes[i], boxes[j]);
+                        Enter(boxes[j], boxes[i]);
                     }
             touching = now;
+        }
+
+        static void Enter(BoxCollider box, BoxCollider other)
+        {
+            foreach (MonoBehaviour b in box.gameObject.components.OfType<MonoBehaviour>().ToList())
+                Send(b, "OnTriggerEnter", other);
         }
     }
 

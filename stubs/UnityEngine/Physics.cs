@@ -68,8 +68,9 @@ namespace UnityEngine
         {
             hitInfo = default;
             float nearest = maxDistance;
+            Vector3 unit = direction.normalized;
             foreach (BoxCollider box in Engine.Boxes())
-                if ((layerMask & (1 << box.gameObject.layer)) != 0 && box.Enter(origin, direction.normalized) is float d && d <= nearest)
+                if ((layerMask & (1 << box.gameObject.layer)) != 0 && box.Enter(origin, unit) is float d && d <= nearest)
                 {
                     nearest = d;
                     hitInfo.transform = box.transform;
