@@ -25,6 +25,10 @@ public class MainMenuController : MonoBehaviour
 
     private IEnumerator BeginGame()
     {
+        // A fade-in still running would cancel the fade-out step for step; it finishes first.
+        while(done == false){
+            yield return new WaitForSeconds(0.001f);
+        }
         StartCoroutine(fadeOut());
         while(done == false){
             yield return new WaitForSeconds(0.001f);

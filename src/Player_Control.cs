@@ -11,6 +11,8 @@ public class Player_Control : MonoBehaviour
     [HideInInspector]
     public bool done_with_text = false;
     private bool canTalk = true;
+    // A Z press seen in Update, handled by the next physics step.
+    private bool zPressed = false;
     public GameObject dialogueBox;
     public Text dialogueText;
     public Image compass_hand;
@@ -96,7 +98,8 @@ public class Player_Control : MonoBehaviour
             }
         }
 
-        if(Input.GetButtonDown("Z")){
+        if(zPressed){
+            zPressed = false;
             RaycastHit hit;
 
             // Interaction ray reaches 0.75 units in the facing direction; facing back raises its
@@ -174,6 +177,8 @@ public class Player_Control : MonoBehaviour
     }
 
     private void Update() {
+        if(Input.GetButtonDown("Z"))
+            zPressed = true;
         if(Input.GetButton("Nine") && Input.GetButton("Esc")){
             Destroy(rinfo.gameObject);
             UnityEngine.SceneManagement.SceneManager.LoadScene(0);

@@ -56,6 +56,9 @@ public class GameTests
         Assert.Equal("scene 0", Game.Command("Z 1"));
         Assert.InRange(fade.color.a, 0.4f, 0.6f);
         Assert.Equal(Start, Game.Command("wait 1.1"));
+        Game.Begin(0);
+        Game.Command("Z 0.5");
+        Assert.Equal(Start, Game.Command("wait 3.6"));
     }
 
     [Fact]
@@ -94,7 +97,7 @@ public class GameTests
     {
         NewGame();
         string first = Start + " | \"A and D turn the compass; each door  / leads where it points.\"";
-        Assert.Equal(Start + " | \"A and D\"", Game.Command("Z 0.14"));
+        Assert.Equal(Start + " | \"A and D\"", Game.Command("Z 0.16"));
         Assert.Equal(first, Game.Command("Z 2"));
         Assert.Equal(first, Game.Command("left 0.5"));
         Assert.Equal(Start + " | \"Find the levers, start the machine,  / and take the key.\"", Game.Command("Z 2"));
