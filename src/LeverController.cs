@@ -16,41 +16,41 @@ public class LeverController : MonoBehaviour
     }
 
     public void Activate(){
-        bool ab = false;
+        bool firstPull = false;
         // Each switch index maps to one colour flag; a repeat pull leaves the count unchanged.
         switch(whichSwitch){
             case 0:
                 if(rinfo.active_blue_switch == false){
                     rinfo.num_switches_left--;
                     rinfo.active_blue_switch = true;
-                    ab = true;
+                    firstPull = true;
                 }
                 break;
             case 1:
                 if(rinfo.active_red_switch == false){
                     rinfo.num_switches_left--;
                     rinfo.active_red_switch = true;
-                    ab = true;
+                    firstPull = true;
                 }
                 break;
             case 2:
                 if(rinfo.active_purple_switch == false){
                     rinfo.num_switches_left--;
                     rinfo.active_purple_switch = true;
-                    ab = true;
+                    firstPull = true;
                 }
                 break;
             case 3:
                 if(rinfo.active_green_switch == false){
                     rinfo.num_switches_left--;
                     rinfo.active_green_switch = true;
-                    ab = true;
+                    firstPull = true;
                 }
             break;
         }
         // Only the first pull of a lever shows dialogue, e.g. 4 then 3 left gives "3 levers
         // remaining."
-        if(ab == true){
+        if(firstPull == true){
             string[] lines;
             if(rinfo.num_switches_left <= 0)
                 lines = new string[]{"You hear Gears turning all around you.", "You've activated all the levers. Now, start the machine in the basement."};

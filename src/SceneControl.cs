@@ -33,9 +33,9 @@ public class SceneControl : MonoBehaviour
             player.GetComponent<Player_Control>().SetCompassRot(rinfo.compass_rot);
         }
         // Only the first object tagged Lever is restored, so each scene is set up for one lever.
-        GameObject temp = GameObject.FindGameObjectWithTag("Lever");
-        if(temp != null){
-            LeverController l = temp.GetComponent<LeverController>();
+        GameObject lever = GameObject.FindGameObjectWithTag("Lever");
+        if(lever != null){
+            LeverController l = lever.GetComponent<LeverController>();
             switch(l.whichSwitch){
                 case 0:
                     if(rinfo.active_blue_switch)
@@ -72,17 +72,17 @@ public class SceneControl : MonoBehaviour
         // Once the key is taken, the key and eyes are hidden and the exit's first child is shown.
         if(rinfo.got_key)
         {
-            GameObject temp3 = GameObject.FindGameObjectWithTag("Key");
-            if(temp3 != null){
-                Destroy(temp3);
+            GameObject key = GameObject.FindGameObjectWithTag("Key");
+            if(key != null){
+                Destroy(key);
             }
             GameObject[] eyes = GameObject.FindGameObjectsWithTag("Eyes");
             foreach(GameObject g in eyes){
                 g.SetActive(false);
             }
-            GameObject temp2 = GameObject.FindGameObjectWithTag("Exit_s");
-            if(temp2 != null)
-                temp2.transform.GetChild(0).gameObject.SetActive(true);
+            GameObject exit = GameObject.FindGameObjectWithTag("Exit_s");
+            if(exit != null)
+                exit.transform.GetChild(0).gameObject.SetActive(true);
         }
     }
 
