@@ -90,11 +90,11 @@ public class Player_Control : MonoBehaviour
 
                 // Does the ray intersect any objects excluding the player layer
                 if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.down + new Vector3(rh * 0.2f, 0f, rv * 0.1f)), out hit, Mathf.Infinity, layerMask))
-                    gameObject.transform.position += (new Vector3(((rh * 1.0f)), 0.0f, (rv * 1.4f)) * Time.deltaTime * movementSpeed);
+                    gameObject.transform.position += new Vector3(rh * 1.0f, 0.0f, rv * 1.4f) * Time.deltaTime * movementSpeed;
                 else if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.down + new Vector3(rh * 0.2f, 0f, 0.0f)), out hit, Mathf.Infinity, layerMask))
-                    gameObject.transform.position += (new Vector3(((rh * 1.0f)), 0.0f, (0.0f)) * Time.deltaTime * movementSpeed);
+                    gameObject.transform.position += new Vector3(rh * 1.0f, 0.0f, 0.0f) * Time.deltaTime * movementSpeed;
                 else if (Physics.Raycast(transform.position, transform.TransformDirection(Vector3.down + new Vector3(0f, 0f, rv * 0.1f)), out hit, Mathf.Infinity, layerMask))
-                    gameObject.transform.position += (new Vector3((0.0f), 0.0f, (rv * 1.4f)) * Time.deltaTime * movementSpeed);
+                    gameObject.transform.position += new Vector3(0.0f, 0.0f, rv * 1.4f) * Time.deltaTime * movementSpeed;
             }
         }
 
