@@ -71,7 +71,6 @@ public class Player_Control : MonoBehaviour
                 if(stepTimer <= 0){
                     if(rh != 0 || rv != 0){
                         stepSound.Play();
-                        stepSound.Play();
                         stepTimer = stepDelay;
                     }
                 }
@@ -154,7 +153,6 @@ public class Player_Control : MonoBehaviour
                 canRotate = false;
                 rotationTimer = 0;
                 compassSound.Play();
-                compassSound.Play();
 
                 // Brings a negative remainder back into 0 to 13.
                 while(compass_rot < 0){
@@ -164,7 +162,6 @@ public class Player_Control : MonoBehaviour
                 compass_rot -= 1;
                 compass_rot %= num_doors;
                 compass_hand.transform.Rotate(new Vector3(0, 0, -compass_rot_size));
-                compassSound.Play();
                 compassSound.Play();
                 canRotate = false;
                 rotationTimer = 0;
